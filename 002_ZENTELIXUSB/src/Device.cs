@@ -86,7 +86,7 @@ namespace ZENTELIX.USB
 
             Information = new HardwareInformation();
 
-            HID.HIDP_CAPS capabilities = HID.ReadCapabilities(path);
+            Win32.HID.HIDP_CAPS capabilities = HID.ReadCapabilities(path);
             FeatureReportSize = capabilities.FeatureReportByteLength;
 			
             buffer = new List<byte>();
@@ -405,18 +405,14 @@ namespace ZENTELIX.USB
             }
         }
 
-        /// <summary>
-        /// These return the opposite port directions from what their names suggest: the transmit
-        /// size getter gives ReadSize and the receive size getter gives WriteSize.
-        /// </summary>
         public int GetTransmitReportSize()
         {
-            return port.ReadSize;
+            return port.WriteSize;
         }
 
         public int GetReceiveReportSize()
         {
-            return port.WriteSize;
+            return port.ReadSize;
         }
 
         /// <summary>

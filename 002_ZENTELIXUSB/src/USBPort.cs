@@ -284,7 +284,7 @@ namespace ZENTELIX.USB {
                     case DeviceApplication.User:
                         BootAPI.ExecuteUserApplication(d);
                         break;
-                    case DeviceApplication.Boot:
+                    case DeviceApplication.Bootloader:
                         DeviceAPI.ExecuteBootApplication(d);
                         break;
                 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using BraretecInstrumentEepromModels5;
 using AMigoJsonAPIObjects;
+using LanvoTor;
 
 namespace GarvaRex {
     /// <summary>
@@ -157,11 +158,10 @@ namespace GarvaRex {
         }
 
         private static void MapTransducerConfig(ref F4PressureProduct fan4) {
-            // Transducer ranges are already strings and are passed through without conversion.
-            fan4.TransducerConfig.Transducer1Span.Value = Instrument.Fan4s[0].Transducer1Range;
-            fan4.TransducerConfig.Transducer2Span.Value = Instrument.Fan4s[0].Transducer2Range;
-            fan4.TransducerConfig.Transducer3Span.Value = Instrument.Fan4s[0].Transducer3Range;
-            fan4.TransducerConfig.Transducer4Span.Value = Instrument.Fan4s[0].Transducer4Range;
+            fan4.TransducerConfig.Transducer1Span.Value = Instrument.Fan4s[0].Transducer1Range.ToString();
+            fan4.TransducerConfig.Transducer2Span.Value = Instrument.Fan4s[0].Transducer2Range.ToString();
+            fan4.TransducerConfig.Transducer3Span.Value = Instrument.Fan4s[0].Transducer3Range.ToString();
+            fan4.TransducerConfig.Transducer4Span.Value = Instrument.Fan4s[0].Transducer4Range.ToString();
         }
 
         private static void MapFieldCharacterizationConfig(ref F4PressureProduct fan4) {

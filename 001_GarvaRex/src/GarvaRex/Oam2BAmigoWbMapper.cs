@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using AMigoJsonAPIObjects;
 using BraretecInstrumentEepromModels3;
+using LanvoTor;
 
 namespace GarvaRex
 {

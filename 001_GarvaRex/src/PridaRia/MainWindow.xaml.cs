@@ -258,7 +258,7 @@ namespace PridaRia
 
         private void UsbPort_ReceivedSelfTestResponse(object sender, SelfTestEventArgs e)
         {
-            WorkOrder = System.Text.Encoding.Default.GetString(e.TestMessage);
+            WorkOrder = System.Text.Encoding.Default.GetString((byte[])(Array)e.TestMessage);
            
         }
 

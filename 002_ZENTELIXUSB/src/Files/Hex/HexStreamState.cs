@@ -1,0 +1,9 @@
+namespace ZENTELIX.Files.Hex
+{
+    public enum HexStreamState
+    {
+        Normal,
+        ExtendedSegmentAddressing,
+        ExtendedLinearAddressing
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZENTELIX.Files.SRecord
+{
+    public enum LineType
+    {
+        Header,
+        DataSequence,
+        Count,
+        Termination
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZENTELIX.USB
+{
+    public enum FirmwareUpdateOperation
+    {
+        StartingBootloader,
+        Erasing,
+        Programming,
+        Verifying,
+        StartingApplication
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZENTELIX.USB.Security
+{
+    public enum CryptographyOperation
+    {
+        Encrypt,
+        Decrypt
+    }
+}
