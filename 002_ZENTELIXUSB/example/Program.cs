@@ -57,6 +57,10 @@ namespace ZENTELIX.USB.Example
                     error = e.Error;
                     completed.Set();
                 };
+
+                // The port's window gave this thread a Windows Forms context that nothing pumps
+                // here; without a context the worker raises its events on pool threads.
+                SynchronizationContext.SetSynchronizationContext(null);
                 worker.RunWorkerAsync();
                 completed.WaitOne();
             }
