@@ -121,6 +121,8 @@ namespace ZENTELIX.USB
         {
             if (!disposed)
             {
+                Disconnect();
+
                 if (disposing)
                 {
                     if (this.bufferTimer != null)
@@ -135,8 +137,6 @@ namespace ZENTELIX.USB
                         this.bandwidth = null;
                     }
                 }
-
-                Disconnect();
 
                 if (port != null)
                 {

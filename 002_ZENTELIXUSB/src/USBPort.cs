@@ -89,6 +89,7 @@ namespace ZENTELIX.USB {
                 connectionNotifier.DeviceRemovalComplete += connectionNotifier_DeviceRemovalComplete;
 
                 thread = new Thread(ReceiveThreadProc);
+                thread.IsBackground = true;
                 thread.Start();
 
                 Search();
@@ -177,7 +178,7 @@ namespace ZENTELIX.USB {
                 hardwareIDs.Add(new HardwareID(vendorID, productID));
             }
 
-            Search();
+            if (IsRunning) Search();
         }
 
         public void RemoveAllowableConnection(short vendorID, short productID) {

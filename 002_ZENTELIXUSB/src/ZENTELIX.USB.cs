@@ -606,7 +606,7 @@ namespace ZENTELIX.USB.Security
             string str3 = (operation == CryptographyOperation.Encrypt) ? "_encrypted" : "_decrypted";
             // The output goes next to the input with a suffix, for example fw.hex becomes
             // fw_encrypted.hex. An existing output file is overwritten.
-            return string.Format(@"{0}\{1}{2}{3}", new object[] { directoryName, fileNameWithoutExtension, str3, extension });
+            return Path.Combine(directoryName, fileNameWithoutExtension + str3 + extension);
         }
 
         private static byte[] ProcessData(CryptographyOperation operation, CryptographyContext context, byte[] data, int offset, int count)
@@ -660,6 +660,11 @@ namespace ZENTELIX.USB.Security
                     while (!reader.EndOfStream)
                     {
                         SRecordLine line = reader.ReadLine();
+                        if (line == null)
+                        {
+                            writer.WriteLine();
+                            continue;
+                        }
                         switch (line.Type)
                         {
                             case LineType.DataSequence:
@@ -693,6 +698,11 @@ namespace ZENTELIX.USB.Security
                     while (!reader.EndOfStream)
                     {
                         HexLine line = reader.ReadLine();
+                        if (line == null)
+                        {
+                            writer.WriteLine();
+                            continue;
+                        }
                         switch (line.Type)
                         {
                             case HexLineType.DataRecord:
@@ -727,7 +737,7 @@ namespace ZENTELIX.Files.Hex
     internal class HexStreamReader : StreamReader
     {
         private HexStreamState state = HexStreamState.Normal;
-        private short upperAddress;
+        private ushort upperAddress;
 
         public HexStreamReader(Stream stream) : base(stream)
         {
@@ -780,7 +790,7 @@ namespace ZENTELIX.Files.Hex
                         // Record data is big-endian and BitConverter reads little-endian, so the
                         // two bytes are reversed first. Records whose length is not 2 are ignored
                         // and the previous state stays.
-                        this.upperAddress = BitConverter.ToInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
+                        this.upperAddress = BitConverter.ToUInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
                         this.state = HexStreamState.ExtendedSegmentAddressing;
                     }
                     break;
@@ -788,7 +798,7 @@ namespace ZENTELIX.Files.Hex
                 case HexLineType.ExtendedLinearAddress:
                     if (line.DataLength == 2)
                     {
-                        this.upperAddress = BitConverter.ToInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
+                        this.upperAddress = BitConverter.ToUInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
                         this.state = HexStreamState.ExtendedLinearAddressing;
                     }
                     break;
@@ -1112,7 +1122,7 @@ namespace ZENTELIX.USB
         }
 
         /// <summary>
-        /// Returns true when Data holds bytes, and false when it is null or has zero length.
+        /// Returns false when Data holds bytes, and true when it is null or has zero length.
         /// </summary>
         public bool Empty
         {
@@ -1120,9 +1130,9 @@ namespace ZENTELIX.USB
             {
                 if ((this.Data != null) && (this.Data.Length > 0))
                 {
-                    return true;
+                    return false;
                 }
-                return false;
+                return true;
             }
         }
 

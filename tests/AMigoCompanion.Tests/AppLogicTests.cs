@@ -105,6 +105,17 @@ namespace AMigoCompanion.Tests
         }
 
         [Fact]
+        public void G5MapperGivesTheSameOutputTypeWhenTheRecordIsMappedAgain()
+        {
+            BraretecInstrument record = Record("g5.json");
+            G5AMigoWBMapper.GetG5FromAmigo(Template<G5EepromModel>(BraretecInstrumentModel.G5, "eeprom_ef2.xml"), record);
+
+            G5EepromModel again = G5AMigoWBMapper.GetG5FromAmigo(Template<G5EepromModel>(BraretecInstrumentModel.G5, "eeprom_ef2.xml"), record);
+
+            Assert.Equal("1", again.AnalogOutputConfig.OutputType.Value);
+        }
+
+        [Fact]
         public void G5DualMapperFillsEachSystemFromItsOwnEntry()
         {
             G5DualProduct g5 = G5DualToAmigoMapper.GetG5DualFromAmigo(
@@ -219,6 +230,16 @@ namespace AMigoCompanion.Tests
             Assert.Equal(22.25.ToString(), Cell(loaded.RhCorrection.RelativeHumidityLow, 7));
             Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ElementRoundTripKeepsTextBeyondAscii()
+        {
+            EquipmentType field = new EquipmentType { Type = "String", Value = "Zoné 3 at 21 °C" };
+
+            EquipmentType back = field.ToXElement().FromXElement<EquipmentType>();
+
+            Assert.Equal("Zoné 3 at 21 °C", back.Value);
         }
 
         [Fact]

@@ -122,6 +122,21 @@ namespace AMigoCompanion.Tests
         }
 
         [Fact]
+        public void ProgramFlashFromAnOffsetWritesOnlyTheRestOfTheData()
+        {
+            this.port.ExecuteApplication(EmulatedInstrument.Path, DeviceApplication.Bootloader);
+            Assert.True(SpinWait.SpinUntil(() => this.port.GetConnections(DeviceApplication.Bootloader).Contains(EmulatedInstrument.Path), 5000));
+            int bufferSize = this.port.ReadBootInformation(EmulatedInstrument.Path).BufferSize;
+            byte[] data = Image(bufferSize * 2);
+            this.port.EraseMemory(EmulatedInstrument.Path, 1);
+
+            this.port.ProgramFlash(EmulatedInstrument.Path, 1, 0x4000, data, bufferSize, bufferSize, 64, false);
+
+            Assert.Equal(data.Skip(bufferSize), EmulatedInstrument.ReadFlash(0x4000 + bufferSize, bufferSize));
+            Assert.Equal(Enumerable.Repeat((byte)0xFF, bufferSize), EmulatedInstrument.ReadFlash(0x4000, bufferSize));
+        }
+
+        [Fact]
         public void RefusedBootCommandThrowsWithTheDeviceMessage()
         {
             this.port.ExecuteApplication(EmulatedInstrument.Path, DeviceApplication.Bootloader);

@@ -115,6 +115,50 @@ namespace AMigoCompanion.Tests
         }
 
         [Fact]
+        public void WriteFullEEpromWorksAgainAfterTheInstrumentRefusedPages()
+        {
+            List<byte> image;
+            PressureProduct model = MappedOam2B(out image);
+            EmulatedInstrument.Eeprom = new byte[100];
+            this.port.Start(0, 0);
+            int refused = ProductAccesor<PressureProduct>.WriteFullEEprom(ref this.port, EmulatedInstrument.Path, model);
+            EmulatedInstrument.Eeprom = new byte[image.Count];
+
+            int count = ProductAccesor<PressureProduct>.WriteFullEEprom(ref this.port, EmulatedInstrument.Path, model);
+
+            Assert.Equal(0, refused);
+            Assert.Equal(image.Count, count);
+            Assert.True(WaitFor(() => EmulatedInstrument.Eeprom.SequenceEqual(image)));
+        }
+
+        [Fact]
+        public void ReadFullEepromAfterAFailedReadGetsEachSectionOnce()
+        {
+            EmulatedInstrument.Eeprom = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+            List<string> failures = new List<string>();
+            List<int> progress = new List<int>();
+            EventHandler<TransmissionFailureEventArgs> onFailure = (s, e) => failures.Add(e.message);
+            EventHandler<PercentDownloadCompleteEventArgs> onProgress = (s, e) => progress.Add(e.percent);
+            this.port.Start(0, 0);
+            Assert.Throws<DeviceNotFoundException>(() => ProductAccesor<PressureProduct>.ReadFullEeprom<PressureProduct>(ref this.port, "no device"));
+            ProductAccesor<PressureProduct>.TrasmissionFailedEvent += onFailure;
+            ProductAccesor<PressureProduct>.PercentCompleteEvent += onProgress;
+
+            try
+            {
+                ProductAccesor<PressureProduct>.ReadFullEeprom<PressureProduct>(ref this.port, EmulatedInstrument.Path);
+
+                Assert.Empty(failures);
+                Assert.Equal(100, progress.Last());
+            }
+            finally
+            {
+                ProductAccesor<PressureProduct>.TrasmissionFailedEvent -= onFailure;
+                ProductAccesor<PressureProduct>.PercentCompleteEvent -= onProgress;
+            }
+        }
+
+        [Fact]
         public void ConnectingDeliversTheRecordFirmwareVersionAndWorkOrder()
         {
             byte[] record = null;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using BraretecInstrumentEepromModels3;
@@ -24,6 +25,7 @@ namespace AlteRen
         {
             MemoryStream stream = new MemoryStream();
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new EepromModelBinder();
             T2 output = default(T2);
             if (typeof(T2) == typeof(PressureProduct)) // we have oam2b serial metadata
             {
@@ -31,6 +33,7 @@ namespace AlteRen
                 {
                     PressureProduct result = new PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
+                    stream.Position = 0;
                     result = formatter.Deserialize(stream) as PressureProduct;
                     output = result as T2;
                     return output;
@@ -48,6 +51,7 @@ namespace AlteRen
                 {
                     G5EepromModel result = new G5EepromModel();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
+                    stream.Position = 0;
                     result = formatter.Deserialize(stream) as G5EepromModel;
                     output = result as T2;
                     return output;
@@ -64,6 +68,7 @@ namespace AlteRen
                 {
                     G5DualProduct result = new G5DualProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
+                    stream.Position = 0;
                     result = formatter.Deserialize(stream) as G5DualProduct;
                     output = result as T2;
                     return output;
@@ -80,6 +85,7 @@ namespace AlteRen
                 {
                     V3PressureProduct result = new V3PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
+                    stream.Position = 0;
                     result = formatter.Deserialize(stream) as V3PressureProduct;
                     output = result as T2;
                     return output;
@@ -96,6 +102,7 @@ namespace AlteRen
                 {
                     F4PressureProduct result = new F4PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
+                    stream.Position = 0;
                     result = formatter.Deserialize(stream) as F4PressureProduct;
                     output = result as T2;
                     return output;
@@ -318,6 +325,26 @@ namespace AlteRen
             }
 
 
+        }
+    }
+
+    /// <summary>
+    /// Lets the formatter create only the EEPROM model classes, their parts and the lists they hold.
+    /// </summary>
+    internal sealed class EepromModelBinder : SerializationBinder
+    {
+        private static readonly Type[] listTypes = { typeof(List<LanvoTor.DataGridControl>), typeof(List<string>) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = typeName.StartsWith("LanvoTor.") || typeName.StartsWith("BraretecInstrumentEepromModels")
+                ? typeof(EepromModelBinder).Assembly.GetType(typeName)
+                : listTypes.FirstOrDefault(t => t.FullName == typeName);
+            if (type == null)
+            {
+                throw new SerializationException("Not an EEPROM model type: " + typeName);
+            }
+            return type;
         }
     }
 }

@@ -59,6 +59,7 @@ namespace AlteRen
             EEPromList.Clear();
             UsbPort = port;
             usbConnection = connection;
+            readSemaphore.Reset();
             Initialize();
             UsbPort.ReadEEPROM(usbConnection, ReadEEPROM.ReadEEPROMEnumeration, PageSize);
             if (readSemaphore.WaitOne(5000))
@@ -100,8 +101,11 @@ namespace AlteRen
         {
             if (! IsInitialized)
             {
+                UsbPort.ReceivedReadEEPROMResponse -= new EventHandler<ReadEEPROMEventArgs>(port_ReceivedReadEEPROMResponse);
                 UsbPort.ReceivedReadEEPROMResponse += new EventHandler<ReadEEPROMEventArgs>(port_ReceivedReadEEPROMResponse);
+                UsbPort.ReceivedEEPROMVersionNumberResponse -= new EventHandler<EEPROMVersionNumberEventArgs>(port_ReceivedEEPROMVersionNumberResponse);
                 UsbPort.ReceivedEEPROMVersionNumberResponse += new EventHandler<EEPROMVersionNumberEventArgs>(port_ReceivedEEPROMVersionNumberResponse);
+                UsbPort.ReceivedEEPROMTargetSizeResponse -= new EventHandler<EEPROMTargetSizeEventArgs>(port_ReceivedEEPROMTargetSizeResponse);
                 UsbPort.ReceivedEEPROMTargetSizeResponse += new EventHandler<EEPROMTargetSizeEventArgs>(port_ReceivedEEPROMTargetSizeResponse);
             }
             usbPort.EEPROMTargetSize(usbConnection, EEPROMSizeEnum.RequestEEPROMTargetSize, PageSize);
@@ -213,13 +217,14 @@ namespace AlteRen
                 return 0;
             }
 
+            UsbPort.ReceivedEEPROMTargetSizeResponse -= new EventHandler<EEPROMTargetSizeEventArgs>(WriteReceivedEEPROMTargetSizeResponse);
             UsbPort.ReceivedEEPROMTargetSizeResponse += new EventHandler<EEPROMTargetSizeEventArgs>(WriteReceivedEEPROMTargetSizeResponse);
             try
             {
                 UsbPort.EEPROMTargetSize(usbConnection, EEPROMSizeEnum.RequestEEPROMTargetSize, PageSize);
                 if (writeSemaphore.WaitOne(50000))
                 {
-                    if (EEPROMWriteCompleteEvent != null) EEPROMWriteCompleteEvent(UsbPort, new EEPROMWriteEventArgs() { BytesWritten = (uint)eePromReportedSize });
+                    if (EEPROMWriteCompleteEvent != null && isDownloadOK) EEPROMWriteCompleteEvent(UsbPort, new EEPROMWriteEventArgs() { BytesWritten = (uint)eePromReportedSize });
                     writeSemaphore.Reset();
                 }
                 else
@@ -227,7 +232,7 @@ namespace AlteRen
                     throw new Exception("Timed out");
                 }
 
-                return eePromReportedSize;
+                return isDownloadOK ? eePromReportedSize : 0;
             }
             catch (Exception ex)
             {
@@ -257,10 +262,11 @@ namespace AlteRen
             byte[] writeData;
             int reportedEepromSize = EEPromList.Count;
             int downloadPercentComplete = 0;
-
+            isDownloadOK = true;
 
             try
             {
+                UsbPort.ReceivedWriteEEPromResponse -= new EventHandler<WriteEEPromEventArgs>(Port_ReceivedWriteEEPromResponse);
                 UsbPort.ReceivedWriteEEPromResponse += new EventHandler<WriteEEPromEventArgs>(Port_ReceivedWriteEEPromResponse);
                 
                 while (EEPromList.Count > 0)
@@ -304,7 +310,9 @@ namespace AlteRen
             }
             catch (Exception ex)
             {
+                isDownloadOK = false;
                 if (TrasmissionFailedEvent != null) TrasmissionFailedEvent(UsbPort, new TransmissionFailureEventArgs() { message = "Write operation failed: " + ex.Message });
+                writeSemaphore.Set();
             }
 
             

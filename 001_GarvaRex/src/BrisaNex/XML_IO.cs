@@ -17,7 +17,7 @@ namespace BrisaNex
                 {
                     var xmlSerializer = new XmlSerializer(typeof(T));
                     xmlSerializer.Serialize(writer, obj);
-                    return XElement.Parse(Encoding.ASCII.GetString(ms.ToArray()));
+                    return XElement.Parse(Encoding.UTF8.GetString(ms.ToArray()));
                 }
             }
         }
@@ -30,7 +30,7 @@ namespace BrisaNex
         /// <returns>Class Type T object</returns>
         public static T FromXElement<T>(this XElement xElement)
         {
-            using (var xmlReader = new MemoryStream(Encoding.ASCII.GetBytes(xElement.ToString())))
+            using (var xmlReader = new MemoryStream(Encoding.UTF8.GetBytes(xElement.ToString())))
             {
                 var xmlSerializer = new XmlSerializer(typeof(T));
                 return (T)xmlSerializer.Deserialize(xmlReader);
@@ -66,10 +66,10 @@ namespace BrisaNex
                     ser.Serialize(writer, item);
                 }
             }
-            catch (DirectoryNotFoundException ex)
+            catch (DirectoryNotFoundException)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                throw ex;
+                SerializeToXML<T>(item, path);
             }
             catch (SystemException sex)
             {

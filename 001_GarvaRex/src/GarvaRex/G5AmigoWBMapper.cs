@@ -240,12 +240,10 @@ namespace GarvaRex
             g5.AnalogOutputConfig.Output1Param.Value = Instrument.G5s[0].AnalogParamOut1.ToString();
             g5.AnalogOutputConfig.Output2Param.Value = Instrument.G5s[0].AnalogParamOut2.ToString();
             // Record modes above zero are stored one lower. For example, mode 2 writes "1", and
-            // mode 0 writes "0". The decrement is written back to the record itself, so mapping
-            // the same record twice shifts it twice.
+            // mode 0 writes "0".
             if (Instrument.G5s[0].AnalogOutputsMode > 0)
             {
-                Instrument.G5s[0].AnalogOutputsMode--;
-                g5.AnalogOutputConfig.OutputType.Value = Instrument.G5s[0].AnalogOutputsMode.ToString();
+                g5.AnalogOutputConfig.OutputType.Value = (Instrument.G5s[0].AnalogOutputsMode - 1).ToString();
             }
             else
                 g5.AnalogOutputConfig.OutputType.Value = Instrument.G5s[0].AnalogOutputsMode.ToString();

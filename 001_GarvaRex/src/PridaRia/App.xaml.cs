@@ -13,7 +13,7 @@ namespace PridaRia
         private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             // Process unhandled exception
-            MessageBox.Show("An unhandled exception just occurred: " + e.Exception.Message, System.Windows.Application.Current.MainWindow.GetType().Assembly.GetName().Name, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+            MessageBox.Show("An unhandled exception just occurred: " + e.Exception.Message, typeof(MainWindow).Assembly.GetName().Name, MessageBoxButton.OK, MessageBoxImage.Exclamation);
             // Marks the exception handled, so WPF keeps the application running instead of
             // shutting it down.
             e.Handled = true;

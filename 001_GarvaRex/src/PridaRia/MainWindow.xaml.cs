@@ -213,9 +213,13 @@ namespace PridaRia
                 
                 usbConnection = connectionList[0];
 
+                usbPort.ReceivedAccessSystemSectionResponse -=
+                    new EventHandler<AccessSystemSectionEventArgs>(UsbPort_ReceivedAccessSystemSectionResponse);
                 usbPort.ReceivedAccessSystemSectionResponse +=
                     new EventHandler<AccessSystemSectionEventArgs>(UsbPort_ReceivedAccessSystemSectionResponse);
                 usbPort.AccessSystemSection(usbConnection, SystemInformation.ReadRequest, 0, requestData, 250);
+                usbPort.ReceivedGetOAMIIFirmwareVersionResponse -=
+                    new EventHandler<GetOAMIIFirmwareVersionEventArgs>(UsbPort_ReceivedGetOAMIIFirmwareVersionResponse);
                 usbPort.ReceivedGetOAMIIFirmwareVersionResponse +=
                     new EventHandler<GetOAMIIFirmwareVersionEventArgs>(UsbPort_ReceivedGetOAMIIFirmwareVersionResponse);
                 usbPort.GetOAMIIFirmwareVersion(
@@ -223,10 +227,12 @@ namespace PridaRia
                     OAMIIVersion.OAMIIVersion,
                     0,
                     100);
-                // After selftest is invoked and acknowledged this will be the connection to the AMigo
-                usbPort.SelfTest(usbConnection, SelfTestEnumeration.WriteDataToSerialPort, 100);
+                usbPort.ReceivedSelfTestResponse -=
+                    new EventHandler<SelfTestEventArgs>(UsbPort_ReceivedSelfTestResponse);
                 usbPort.ReceivedSelfTestResponse += 
                     new EventHandler<SelfTestEventArgs>(UsbPort_ReceivedSelfTestResponse);
+                // After selftest is invoked and acknowledged this will be the connection to the AMigo
+                usbPort.SelfTest(usbConnection, SelfTestEnumeration.WriteDataToSerialPort, 100);
             }
             catch(DeviceTimeoutException)
             {
@@ -343,8 +349,7 @@ namespace PridaRia
                     MessageBox.Show("No Devices Detected! Try Again", "Warning",
                         MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-
-                if (GetUSBConnection == "")
+                else if (GetUSBConnection == "")
                 {
                     MessageBox.Show("No Devices Detected! Try Again", "Warning",
                         MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -580,7 +585,7 @@ namespace PridaRia
             }
             catch (Exception ex)
             {
-                string specificError = string.Empty;
+                string specificError = ex.Message;
                 if(ex.InnerException != null)
                 {
                     specificError = ex.Message + "\n" + ex.InnerException.Message;
@@ -715,8 +720,7 @@ namespace PridaRia
                     MessageBox.Show("No Devices Detected! Try Again", "Warning",
                         MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-
-                if (GetUSBConnection == "")
+                else if (GetUSBConnection == "")
                 {
                     MessageBox.Show("No Devices Detected! Try Again", "Warning",
                         MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -1046,6 +1050,12 @@ namespace PridaRia
             Nullable<bool> result = dlg.ShowDialog();
             if (result == true)
             {
+                G5 = null;
+                G5Dual = null;
+                Oam2B = null;
+                DCAS = null;
+                V3 = null;
+                F4 = null;
                 if (Oam2BTemplate != null)
                 {
                     Oam2B = BraretecConfigDBAcessor.Create<BraretecInstrumentEepromModels3.PressureProduct>(
@@ -1204,6 +1214,7 @@ namespace PridaRia
                     {
                         MessageBox.Show(this, "Error creating the firmware file on " + Directory.GetCurrentDirectory() + firmwareType, "Error",
                         MessageBoxButton.OK, MessageBoxImage.Hand);
+                        return;
                     }
 
                     MessageBox.Show(this, txtHexFile.Text + " ready for download to instrument. \n\t Press Go to download.", "Info",

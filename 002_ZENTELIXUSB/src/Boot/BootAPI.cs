@@ -219,7 +219,7 @@ namespace ZENTELIX.USB.Boot
         /// </summary>
         public static void ProgramFlash(Device device, byte sectorNumber, Int32 address, byte[] data, int offset, int bufferSize, int messageSize, bool secured)
         {
-            int index = 0;
+            int index = offset;
 
             while (index < data.Length)
             {

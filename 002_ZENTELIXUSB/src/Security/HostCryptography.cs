@@ -11,9 +11,9 @@ namespace ZENTELIX.USB.Security {
         public static byte[] Encrypt(CryptographyContext context, byte[] data, int offset, int count) {
             byte[] d = new byte[count];
 
-            for (int x = offset; x < count; x++) {
+            for (int x = 0; x < count; x++) {
                 context.Sum += context.Key.Values[context.Index];
-                d[x] = (byte)(((byte)(data[x] - context.Sum)) ^ (context.Key.Values[context.Index]));
+                d[x] = (byte)(((byte)(data[offset + x] - context.Sum)) ^ (context.Key.Values[context.Index]));
 
                 context.Index++;
                 context.Index %= context.Key.Size;
@@ -29,9 +29,9 @@ namespace ZENTELIX.USB.Security {
         public static byte[] Decrypt(CryptographyContext context, byte[] data, int offset, int count) {
             byte[] d = new byte[count];
 
-            for (int x = offset; x < count; x++) {
+            for (int x = 0; x < count; x++) {
                 context.Sum += context.Key.Values[context.Index];
-                d[x] = (byte)(((byte)(data[x] ^ (context.Key.Values[context.Index]))) + context.Sum);
+                d[x] = (byte)(((byte)(data[offset + x] ^ (context.Key.Values[context.Index]))) + context.Sum);
 
                 context.Index++;
                 context.Index %= context.Key.Size;
