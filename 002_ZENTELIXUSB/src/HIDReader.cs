@@ -11,6 +11,7 @@ namespace ZENTELIX.USB
     internal sealed class HIDReader : IDisposable
     {
         private SafeFileHandle handle;
+        private Thread thread;
 
         public event HIDReportEventHandler ReportReceived;
 
@@ -42,9 +43,9 @@ namespace ZENTELIX.USB
             }
 
             this.handle = h;
-            Thread thread = new Thread(() => this.ReadThreadProc(h));
-            thread.IsBackground = true;
-            thread.Start();
+            this.thread = new Thread(() => this.ReadThreadProc(h));
+            this.thread.IsBackground = true;
+            this.thread.Start();
         }
 
         public void Disconnect()
@@ -55,6 +56,12 @@ namespace ZENTELIX.USB
                 Kernel32.CloseHandle(this.handle);
                 this.handle = null;
             }
+
+            if (this.thread != null && this.thread != Thread.CurrentThread)
+            {
+                this.thread.Join(1000);
+            }
+            this.thread = null;
         }
 
         public void Dispose()
