@@ -19,8 +19,6 @@ namespace ZENTELIX.USB
         private bool disposed;
         private HIDReader reader;
         private HIDWriter writer;
-        private HIDReportEventHandler reportReceived;
-        private HIDReportEventHandler reportSent;
         private bool connected;
         private string path;
 
@@ -73,64 +71,9 @@ namespace ZENTELIX.USB
             }
         }
 
-        public event HIDReportEventHandler ReportReceived
-        {
-            add
-            {
-                HIDReportEventHandler handler2;
-                HIDReportEventHandler handler = this.reportReceived;
-                // Lock-free add: the new delegate is combined and swapped in only if the field
-                // still holds the value read earlier. Otherwise the loop retries, so concurrent
-                // subscribers are not lost.
-                do
-                {
-                    handler2 = handler;
-                    HIDReportEventHandler handler3 = (HIDReportEventHandler) Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<HIDReportEventHandler>(ref this.reportReceived, handler3, handler2);
-                }
-                while (handler != handler2);
-            }
-            remove
-            {
-                HIDReportEventHandler handler2;
-                HIDReportEventHandler handler = this.reportReceived;
-                do
-                {
-                    handler2 = handler;
-                    HIDReportEventHandler handler3 = (HIDReportEventHandler) Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<HIDReportEventHandler>(ref this.reportReceived, handler3, handler2);
-                }
-                while (handler != handler2);
-            }
-        }
+        public event HIDReportEventHandler ReportReceived;
 
-        public event HIDReportEventHandler ReportSent
-        {
-            add
-            {
-                HIDReportEventHandler handler2;
-                HIDReportEventHandler handler = this.reportSent;
-                do
-                {
-                    handler2 = handler;
-                    HIDReportEventHandler handler3 = (HIDReportEventHandler) Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<HIDReportEventHandler>(ref this.reportSent, handler3, handler2);
-                }
-                while (handler != handler2);
-            }
-            remove
-            {
-                HIDReportEventHandler handler2;
-                HIDReportEventHandler handler = this.reportSent;
-                do
-                {
-                    handler2 = handler;
-                    HIDReportEventHandler handler3 = (HIDReportEventHandler) Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<HIDReportEventHandler>(ref this.reportSent, handler3, handler2);
-                }
-                while (handler != handler2);
-            }
-        }
+        public event HIDReportEventHandler ReportSent;
 
         public HIDPort(string path)
         {
@@ -210,7 +153,7 @@ namespace ZENTELIX.USB
         {
             // The handler is copied to a local first, so an unsubscribe on another thread between
             // the null check and the call cannot cause a NullReferenceException.
-            HIDReportEventHandler handler = this.reportReceived;
+            HIDReportEventHandler handler = this.ReportReceived;
             if (handler != null)
             {
                 handler(this, e);
@@ -219,7 +162,7 @@ namespace ZENTELIX.USB
 
         private void OnReportSent(HIDReportEventArgs e)
         {
-            HIDReportEventHandler handler = this.reportSent;
+            HIDReportEventHandler handler = this.ReportSent;
             if (handler != null)
             {
                 handler(this, e);
