@@ -361,7 +361,7 @@ namespace ZENTELIX.USB
                 {
                     // Every failure, including a failed write after a connect, starts the 2-second
                     // back-off. The message is not queued and is lost.
-                    this.failedConnectTime = new DateTime?(DateTime.Now);
+                    this.failedConnectTime = DateTime.Now;
                 }
             }
         }
@@ -458,35 +458,34 @@ namespace ZENTELIX.USB
         {
             // Layout: a 4-byte ID in machine byte order (little-endian on x86), followed by Data.
             // For example, ID 1 with data {AA} gives 01 00 00 00 AA.
-            byte[] destinationArray = new byte[this.Size + 4];
-            BitConverter.GetBytes(this.ID).CopyTo(destinationArray, 0);
+            byte[] binary = new byte[this.Size + IDSize];
+            BitConverter.GetBytes(this.ID).CopyTo(binary, 0);
             if (this.Size > 0)
             {
-                Buffer.BlockCopy(this.Data, 0, destinationArray, 4, this.Data.Length);
+                Buffer.BlockCopy(this.Data, 0, binary, IDSize, this.Data.Length);
             }
-            return destinationArray;
+            return binary;
         }
 
         public static USBMessage FromBinary(byte[] data)
         {
             // Throws InvalidOperationException instead of returning null when the input has fewer
             // than 4 bytes.
-            if (data.Length >= 4)
+            if (data.Length >= IDSize)
             {
                 USBMessage message = new USBMessage();
                 message.ID = BitConverter.ToInt32(data, 0);
-                int length = data.Length - 4;
+                int length = data.Length - IDSize;
                 // Exactly 4 bytes give a message whose Data is null, not an empty array, and whose
                 // Size is 0.
                 if (length > 0)
                 {
                     message.Data = new byte[length];
-                    Buffer.BlockCopy(data, 4, message.Data, 0, length);
+                    Buffer.BlockCopy(data, IDSize, message.Data, 0, length);
                 }
                 return message;
             }
-            object[] args = new object[] { 4 };
-            throw new InvalidOperationException(string.Format("There must be at least '{0}' bytes of data to create a USBMessage", args));
+            throw new InvalidOperationException(string.Format("There must be at least '{0}' bytes of data to create a USBMessage", IDSize));
         }
     }
 }
@@ -506,31 +505,31 @@ namespace ZENTELIX.USB.Security
             {
                 throw new ArgumentException("The specified file name was null or empty");
             }
-            string str = Path.GetExtension(path);
-            if (string.IsNullOrEmpty(str))
+            string extension = Path.GetExtension(path);
+            if (string.IsNullOrEmpty(extension))
             {
                 throw new ArgumentException("The specified file has a null or empty extension");
             }
             // The extension is lower-cased so the matching in ProcessFile is case-insensitive
             // (".HEX" is handled as ".hex").
-            return str.ToLower();
+            return extension.ToLower();
         }
 
         public static string ProcessFile(string path, string keyPath, CryptographyOperation operation)
         {
-            string str = GetExtension(path);
+            string extension = GetExtension(path);
             // Never true, because GetExtension throws instead of returning null or empty.
-            if (str == null)
+            if (extension == null)
             {
                 throw new NotSupportedException("The specified file type is not supported");
             }
             // Dispatch by extension: .bin is handled as raw bytes; .srec, .s19, .s28 and .s37 as
             // S-records; .hex as Intel hex. Anything else throws NotSupportedException.
-            if (!(str == ".bin"))
+            if (!(extension == ".bin"))
             {
-                if (((str != ".srec") && (str != ".s19")) && ((str != ".s28") && (str != ".s37")))
+                if (((extension != ".srec") && (extension != ".s19")) && ((extension != ".s28") && (extension != ".s37")))
                 {
-                    if (str == ".hex")
+                    if (extension == ".hex")
                     {
                         return ProcessHex(path, keyPath, operation);
                     }
@@ -546,10 +545,10 @@ namespace ZENTELIX.USB.Security
             string directoryName = Path.GetDirectoryName(path);
             string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(path);
             string extension = Path.GetExtension(path);
-            string str3 = (operation == CryptographyOperation.Encrypt) ? "_encrypted" : "_decrypted";
+            string suffix = (operation == CryptographyOperation.Encrypt) ? "_encrypted" : "_decrypted";
             // The output goes next to the input with a suffix, for example fw.hex becomes
             // fw_encrypted.hex. An existing output file is overwritten.
-            return Path.Combine(directoryName, fileNameWithoutExtension + str3 + extension);
+            return Path.Combine(directoryName, fileNameWithoutExtension + suffix + extension);
         }
 
         private static byte[] ProcessData(CryptographyOperation operation, CryptographyContext context, byte[] data, int offset, int count)
@@ -568,9 +567,9 @@ namespace ZENTELIX.USB.Security
         private static string ProcessBinary(string path, string keyPath, CryptographyOperation operation)
         {
             string name;
-            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (FileStream input = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                using (FileStream stream2 = new FileStream(GetOutputFileName(path, operation), FileMode.Create))
+                using (FileStream output = new FileStream(GetOutputFileName(path, operation), FileMode.Create))
                 {
                     // One context is shared across all blocks, so if the cipher keeps state
                     // between calls, blocks must be processed in file order.
@@ -578,16 +577,16 @@ namespace ZENTELIX.USB.Security
                     byte[] buffer = new byte[0x1000];
                     // The file is processed in 4 KB chunks; the last chunk can be shorter, and
                     // count tells ProcessData how many bytes are valid.
-                    int count = stream.Read(buffer, 0, 0x1000);
+                    int count = input.Read(buffer, 0, 0x1000);
                     while (count > 0)
                     {
-                        byte[] buffer2 = ProcessData(operation, context, buffer, 0, count);
+                        byte[] processed = ProcessData(operation, context, buffer, 0, count);
                         // The length of the result is written, not count, because the output
                         // length can differ from the input length.
-                        stream2.Write(buffer2, 0, buffer2.Length);
-                        count = stream.Read(buffer, 0, 0x1000);
+                        output.Write(processed, 0, processed.Length);
+                        count = input.Read(buffer, 0, 0x1000);
                     }
-                    name = stream2.Name;
+                    name = output.Name;
                 }
             }
             return name;
@@ -697,14 +696,14 @@ namespace ZENTELIX.Files.Hex
 
         public HexLine ReadLine(bool includeExtendedAddressing)
         {
-            string str = base.ReadLine();
+            string text = base.ReadLine();
             // A null return covers both the end of the stream and a blank line, so a blank line in
             // the middle of a file also yields null.
-            if (string.IsNullOrEmpty(str))
+            if (string.IsNullOrEmpty(text))
             {
                 return null;
             }
-            HexLine line = new HexLine(str);
+            HexLine line = new HexLine(text);
             // Addresses are translated before the current line updates the state, so an
             // extended-address record affects only the records that follow it.
             if (line.Type == HexLineType.DataRecord)
@@ -733,7 +732,7 @@ namespace ZENTELIX.Files.Hex
                         // Record data is big-endian and BitConverter reads little-endian, so the
                         // two bytes are reversed first. Records whose length is not 2 are ignored
                         // and the previous state stays.
-                        this.upperAddress = BitConverter.ToUInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
+                        this.upperAddress = BitConverter.ToUInt16(line.Data.Reverse().ToArray(), 0);
                         this.state = HexStreamState.ExtendedSegmentAddressing;
                     }
                     break;
@@ -741,7 +740,7 @@ namespace ZENTELIX.Files.Hex
                 case HexLineType.ExtendedLinearAddress:
                     if (line.DataLength == 2)
                     {
-                        this.upperAddress = BitConverter.ToUInt16(Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(line.Data)), 0);
+                        this.upperAddress = BitConverter.ToUInt16(line.Data.Reverse().ToArray(), 0);
                         this.state = HexStreamState.ExtendedLinearAddressing;
                     }
                     break;
@@ -799,12 +798,12 @@ namespace ZENTELIX.Files.Hex
                     if (this.upperAddress != (line.Address >> 0x10))
                     {
                         this.upperAddress = (short) (line.Address >> 0x10);
-                        HexLine line2 = new HexLine();
-                        line2.Address = 0;
-                        line2.Type = HexLineType.ExtendedLinearAddress;
+                        HexLine addressLine = new HexLine();
+                        addressLine.Address = 0;
+                        addressLine.Type = HexLineType.ExtendedLinearAddress;
                         // The upper address is written big-endian, as hex records expect.
-                        line2.Data = Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(BitConverter.GetBytes(this.upperAddress)));
-                        this.WriteLine(line2.ToString());
+                        addressLine.Data = BitConverter.GetBytes(this.upperAddress).Reverse().ToArray();
+                        this.WriteLine(addressLine.ToString());
                         this.state = HexStreamState.ExtendedLinearAddressing;
                     }
                 }
@@ -891,7 +890,7 @@ namespace ZENTELIX.USB.Security
 
         public SecurityKey()
         {
-            this.SetSize(0x20);
+            this.SetSize(DefaultSize);
         }
 
         public SecurityKey(int size)
@@ -909,17 +908,17 @@ namespace ZENTELIX.USB.Security
             {
                 throw new ArgumentException("The size for a key must be larger than zero");
             }
-            byte[] destinationArray = new byte[size];
+            byte[] resized = new byte[size];
             if (this.Values != null)
             {
-                Buffer.BlockCopy(this.Values, 0, destinationArray, 0, Math.Min(this.Size, size));
+                Buffer.BlockCopy(this.Values, 0, resized, 0, Math.Min(this.Size, size));
             }
-            this.Values = destinationArray;
+            this.Values = resized;
         }
 
         public static SecurityKey NewRandom()
         {
-            return NewRandom(0x20);
+            return NewRandom(DefaultSize);
         }
 
         public static SecurityKey NewRandom(int size)
@@ -1116,7 +1115,7 @@ namespace ZENTELIX.USB
     {
         private const byte END = 0xc0;
         private const byte ESC = 0xdb;
-        private const byte ESC_END = 220;
+        private const byte ESC_END = 0xdc;
         private const byte ESC_ESC = 0xdd;
 
         /// <summary>
@@ -1127,29 +1126,29 @@ namespace ZENTELIX.USB
         public static byte[] Encode(byte[] data)
         {
             List<byte> list = new List<byte>();
-            list.Add(0xc0);
-            foreach (byte num in data)
+            list.Add(END);
+            foreach (byte value in data)
             {
-                switch (num)
+                switch (value)
                 {
                     // The escape byte itself must be escaped, or a decoder would read the byte
                     // after it as part of an escape sequence.
-                    case 0xdb:
-                        list.Add(0xdb);
-                        list.Add(0xdd);
+                    case ESC:
+                        list.Add(ESC);
+                        list.Add(ESC_ESC);
                         break;
 
-                    case 0xc0:
-                        list.Add(0xdb);
-                        list.Add(220);
+                    case END:
+                        list.Add(ESC);
+                        list.Add(ESC_END);
                         break;
 
                     default:
-                        list.Add(num);
+                        list.Add(value);
                         break;
                 }
             }
-            list.Add(0xc0);
+            list.Add(END);
             return list.ToArray();
         }
     }
@@ -1190,29 +1189,26 @@ namespace ZENTELIX.USB
         {
             using (SafeFileHandle handle = CreateFile(path))
             {
-                IntPtr ptr;
-                ptr = new IntPtr();
-                ZENTELIX.USB.Win32.HID.HidD_GetPreparsedData(handle, ref ptr);
-                ZENTELIX.USB.Win32.HID.HIDP_CAPS hidp_caps;
-                hidp_caps = new ZENTELIX.USB.Win32.HID.HIDP_CAPS();
-                ZENTELIX.USB.Win32.HID.HidP_GetCaps(ptr, ref hidp_caps);
+                IntPtr preparsedData = new IntPtr();
+                ZENTELIX.USB.Win32.HID.HidD_GetPreparsedData(handle, ref preparsedData);
+                ZENTELIX.USB.Win32.HID.HIDP_CAPS capabilities = new ZENTELIX.USB.Win32.HID.HIDP_CAPS();
+                ZENTELIX.USB.Win32.HID.HidP_GetCaps(preparsedData, ref capabilities);
                 // Preparsed data is allocated by the HID driver and must be freed here, before the
                 // handle is closed.
-                ZENTELIX.USB.Win32.HID.HidD_FreePreparsedData(ptr);
-                return hidp_caps;
+                ZENTELIX.USB.Win32.HID.HidD_FreePreparsedData(preparsedData);
+                return capabilities;
             }
         }
 
         private static string ReadDevicePath(Guid hidGuid, IntPtr deviceInfoSet, int deviceIndex)
         {
-            IntPtr zero = IntPtr.Zero;
+            IntPtr detailData = IntPtr.Zero;
             string result;
             try
             {
-                ZENTELIX.USB.Win32.SetupAPI.SP_DEVICE_INTERFACE_DATA sp_DEVICE_INTERFACE_DATA;
-                sp_DEVICE_INTERFACE_DATA = default(ZENTELIX.USB.Win32.SetupAPI.SP_DEVICE_INTERFACE_DATA);
-                sp_DEVICE_INTERFACE_DATA.cbSize = Marshal.SizeOf(sp_DEVICE_INTERFACE_DATA);
-                if (!ZENTELIX.USB.Win32.SetupAPI.SetupDiEnumDeviceInterfaces(deviceInfoSet, IntPtr.Zero, ref hidGuid, deviceIndex, ref sp_DEVICE_INTERFACE_DATA))
+                ZENTELIX.USB.Win32.SetupAPI.SP_DEVICE_INTERFACE_DATA interfaceData = default(ZENTELIX.USB.Win32.SetupAPI.SP_DEVICE_INTERFACE_DATA);
+                interfaceData.cbSize = Marshal.SizeOf(interfaceData);
+                if (!ZENTELIX.USB.Win32.SetupAPI.SetupDiEnumDeviceInterfaces(deviceInfoSet, IntPtr.Zero, ref hidGuid, deviceIndex, ref interfaceData))
                 {
                     // An empty string means there is no interface at this index; Search treats it
                     // as the end of the enumeration.
@@ -1220,28 +1216,28 @@ namespace ZENTELIX.USB
                 }
                 else
                 {
-                    int num = 0;
+                    int requiredSize = 0;
                     // The first call is made with a null buffer only to learn the required size in
-                    // num; its return value is expected to be false and is ignored.
-                    ZENTELIX.USB.Win32.SetupAPI.SetupDiGetDeviceInterfaceDetail(deviceInfoSet, ref sp_DEVICE_INTERFACE_DATA, IntPtr.Zero, 0, ref num, IntPtr.Zero);
-                    zero = Marshal.AllocHGlobal(num);
+                    // requiredSize; its return value is expected to be false and is ignored.
+                    ZENTELIX.USB.Win32.SetupAPI.SetupDiGetDeviceInterfaceDetail(deviceInfoSet, ref interfaceData, IntPtr.Zero, 0, ref requiredSize, IntPtr.Zero);
+                    detailData = Marshal.AllocHGlobal(requiredSize);
                     // The first DWORD of SP_DEVICE_INTERFACE_DETAIL_DATA is cbSize, which must be
                     // the size of the fixed header, not of the buffer: 4 bytes plus one character
                     // on 32-bit (4 + 2 = 6 for Unicode), and 8 on 64-bit because of structure
                     // padding. A wrong value makes the second call fail and the path read back
                     // garbage.
-                    Marshal.WriteInt32(zero, (IntPtr.Size == 4) ? (4 + Marshal.SystemDefaultCharSize) : 8);
-                    ZENTELIX.USB.Win32.SetupAPI.SetupDiGetDeviceInterfaceDetail(deviceInfoSet, ref sp_DEVICE_INTERFACE_DATA, zero, num, ref num, IntPtr.Zero);
+                    Marshal.WriteInt32(detailData, (IntPtr.Size == 4) ? (4 + Marshal.SystemDefaultCharSize) : 8);
+                    ZENTELIX.USB.Win32.SetupAPI.SetupDiGetDeviceInterfaceDetail(deviceInfoSet, ref interfaceData, detailData, requiredSize, ref requiredSize, IntPtr.Zero);
                     // The device path string starts right after the 4-byte cbSize field.
-                    IntPtr ptr = new IntPtr(zero.ToInt64() + 4);
+                    IntPtr ptr = new IntPtr(detailData.ToInt64() + 4);
                     result = Marshal.PtrToStringAuto(ptr);
                 }
             }
             finally
             {
-                if (zero != IntPtr.Zero)
+                if (detailData != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(zero);
+                    Marshal.FreeHGlobal(detailData);
                 }
             }
             return result;
@@ -1258,8 +1254,7 @@ namespace ZENTELIX.USB
 
         internal static HIDIdentity GetIdentity(string path)
         {
-            ZENTELIX.USB.Win32.HID.HIDD_ATTRIBUTES attr;
-            attr = default(ZENTELIX.USB.Win32.HID.HIDD_ATTRIBUTES);
+            ZENTELIX.USB.Win32.HID.HIDD_ATTRIBUTES attr = default(ZENTELIX.USB.Win32.HID.HIDD_ATTRIBUTES);
             // Null means the attributes could not be read, for example because the device could
             // not be opened; callers must skip it.
             return (ReadHidAttributes(path, ref attr) ? new HIDIdentity { Path = path, VendorID = attr.VendorID, ProductID = attr.ProductID } : null);
@@ -1357,9 +1352,9 @@ namespace ZENTELIX.USB
 
         internal static string GetDevicePath(IntPtr lparam)
         {
-            // Type 5 is DBT_DEVTYP_DEVICEINTERFACE; only then is the header followed by a class
-            // GUID and a name, so other broadcast types must not be read as that structure.
-            if (GetDevBroadcastHdr(lparam).dbch_devicetype == 5)
+            // Only a device interface header is followed by a class GUID and a name, so other
+            // broadcast types must not be read as that structure.
+            if (GetDevBroadcastHdr(lparam).dbch_devicetype == ZENTELIX.USB.Win32.SetupAPI.DBT_DEVTYP_DEVICEINTERFACE)
             {
                 ZENTELIX.USB.Win32.SetupAPI.DEV_BROADCAST_DEVICEINTERFACE devBroadcastDevIntf = GetDevBroadcastDevIntf(lparam);
                 // Notifications for non-HID interface classes give an empty path.
@@ -1387,20 +1382,19 @@ namespace ZENTELIX.USB
         internal static HIDIdentity[] Search()
         {
             List<HIDIdentity> list = new List<HIDIdentity>();
-            IntPtr deviceInfoSet;
-            deviceInfoSet = new IntPtr();
+            IntPtr deviceInfoSet = new IntPtr();
             try
             {
                 Guid hidGuid = ReadGuid();
                 deviceInfoSet = ZENTELIX.USB.Win32.SetupAPI.SetupDiGetClassDevs(ref hidGuid, IntPtr.Zero, IntPtr.Zero, DIGCF_PRESENT | DIGCF_DEVICEINTERFACE);
                 int deviceIndex = 0;
-                bool flag = true;
+                bool more = true;
                 while (true)
                 {
                     string path = ReadDevicePath(hidGuid, deviceInfoSet, deviceIndex);
                     if (string.IsNullOrEmpty(path))
                     {
-                        flag = false;
+                        more = false;
                     }
                     else
                     {
@@ -1417,7 +1411,7 @@ namespace ZENTELIX.USB
                         // cannot be opened is skipped instead of ending the loop.
                         deviceIndex++;
                     }
-                    if (!flag)
+                    if (!more)
                     {
                         break;
                     }

@@ -33,7 +33,7 @@ namespace ZENTELIX.USB.Boot
             
             if (response != null)
             {
-                if (response.Size >= 12)
+                if (response.Size >= BootInformation.BinarySize)
                 {
                     return BootInformation.FromBinary(response.Data);
                 }
