@@ -31,10 +31,9 @@ namespace AlteRen
             {
                 try
                 {
-                    PressureProduct result = new PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
                     stream.Position = 0;
-                    result = formatter.Deserialize(stream) as PressureProduct;
+                    PressureProduct result = formatter.Deserialize(stream) as PressureProduct;
                     output = result as T2;
                     return output;
                 }
@@ -49,10 +48,9 @@ namespace AlteRen
             {
                 try
                 {
-                    G5EepromModel result = new G5EepromModel();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
                     stream.Position = 0;
-                    result = formatter.Deserialize(stream) as G5EepromModel;
+                    G5EepromModel result = formatter.Deserialize(stream) as G5EepromModel;
                     output = result as T2;
                     return output;
                 }
@@ -66,10 +64,9 @@ namespace AlteRen
             {
                 try
                 {
-                    G5DualProduct result = new G5DualProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
                     stream.Position = 0;
-                    result = formatter.Deserialize(stream) as G5DualProduct;
+                    G5DualProduct result = formatter.Deserialize(stream) as G5DualProduct;
                     output = result as T2;
                     return output;
                 }
@@ -83,10 +80,9 @@ namespace AlteRen
             {
                 try
                 {
-                    V3PressureProduct result = new V3PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
                     stream.Position = 0;
-                    result = formatter.Deserialize(stream) as V3PressureProduct;
+                    V3PressureProduct result = formatter.Deserialize(stream) as V3PressureProduct;
                     output = result as T2;
                     return output;
                 }
@@ -100,10 +96,9 @@ namespace AlteRen
             {
                 try
                 {
-                    F4PressureProduct result = new F4PressureProduct();
                     stream.Write(byteStream.ToArray(), 0, byteStream.Count);
                     stream.Position = 0;
-                    result = formatter.Deserialize(stream) as F4PressureProduct;
+                    F4PressureProduct result = formatter.Deserialize(stream) as F4PressureProduct;
                     output = result as T2;
                     return output;
                 }
@@ -128,8 +123,7 @@ namespace AlteRen
                 {
 
                     BrisaNex.XML_IO.SerializeToXML<T2>(instrumentData, "temp.xml");
-                    XDocument xdoc = new XDocument();
-                    xdoc = XDocument.Load("temp.xml");
+                    XDocument xdoc = XDocument.Load("temp.xml");
                     
                     List<Byte> result = new List<byte>();
                     BuildEepromMap(xdoc, ref result);
@@ -149,8 +143,7 @@ namespace AlteRen
                 {
 
                     XML_IO.SerializeToXML<T2>(instrumentData, "temp.xml");
-                    XDocument xdoc = new XDocument();
-                    xdoc = XDocument.Load("temp.xml");
+                    XDocument xdoc = XDocument.Load("temp.xml");
 
                     List<Byte> result = new List<byte>();
                     BuildEepromMap(xdoc, ref result);
@@ -170,8 +163,7 @@ namespace AlteRen
                 {
 
                     XML_IO.SerializeToXML<T2>(instrumentData, "temp.xml");
-                    XDocument xdoc = new XDocument();
-                    xdoc = XDocument.Load("temp.xml");
+                    XDocument xdoc = XDocument.Load("temp.xml");
 
                     List<Byte> result = new List<byte>();
                     BuildEepromMap(xdoc, ref result);
@@ -191,8 +183,7 @@ namespace AlteRen
                 {
 
                     XML_IO.SerializeToXML<T2>(instrumentData, "temp.xml");
-                    XDocument xdoc = new XDocument();
-                    xdoc = XDocument.Load("temp.xml");
+                    XDocument xdoc = XDocument.Load("temp.xml");
 
                     List<Byte> result = new List<byte>();
                     BuildEepromMap(xdoc, ref result);
@@ -212,8 +203,7 @@ namespace AlteRen
                 {
 
                     XML_IO.SerializeToXML<T2>(instrumentData, "temp.xml");
-                    XDocument xdoc = new XDocument();
-                    xdoc = XDocument.Load("temp.xml");
+                    XDocument xdoc = XDocument.Load("temp.xml");
 
                     List<Byte> result = new List<byte>();
                     BuildEepromMap(xdoc, ref result);
@@ -238,14 +228,14 @@ namespace AlteRen
 
         void BuildEepromMap(XDocument xdoc, ref List<byte> byteStream)
         {
-           XElement globalXe =  xdoc.Root;
-           IEnumerable<XElement> controlUse = xdoc.Root.Elements();            foreach(XElement x in controlUse)
+           IEnumerable<XElement> controlUse = xdoc.Root.Elements();
+           foreach(XElement x in controlUse)
            {
             IEnumerable<XElement> xes = x.Elements();
             foreach (XElement xe in xes)
             {
                 XElement xel = xe.Element("ControlSetup");
-                if (xel.Attribute("ControlType").Value.ToString().Equals("DataGridView"))
+                if (xel.Attribute("ControlType").Value.Equals("DataGridView"))
                 {
                     IEnumerable<XElement> arrayElements = xel.Element("ControlArrayTitles").Elements("DataGridControl");
                     foreach (XElement element in arrayElements)
@@ -258,8 +248,7 @@ namespace AlteRen
                 {
                     if (xe.Attribute("type").Value == "String")
                     {
-                        byte[] outData = null;
-                        outData = Encoding.ASCII.GetBytes(xe.Attribute("value").Value);
+                        byte[] outData = Encoding.ASCII.GetBytes(xe.Attribute("value").Value);
                         Array.Resize<byte>(ref outData, Convert.ToUInt16(xe.Attribute("stringlength").Value));
                         byteStream.AddRange(outData);
                     }
@@ -276,7 +265,7 @@ namespace AlteRen
         void AddRangeToByteArray(XElement xe, ref List<byte> byteStream)
         {
 
-            byteStream.AddRange(GetData(xe.Attribute("type").Value.ToString(), xe.Attribute("value").Value.ToString(), xe));
+            byteStream.AddRange(GetData(xe.Attribute("type").Value, xe.Attribute("value").Value, xe));
         }
 
         byte[] GetData(string type, string value, XElement x)

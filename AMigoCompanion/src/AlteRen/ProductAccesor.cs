@@ -173,7 +173,7 @@ namespace AlteRen
 
         private static void port_ReceivedEEPROMTargetSizeResponse(object sender, EEPROMTargetSizeEventArgs e)
         {
-            eePromReportedSize = (int)e.EEPROMSize;
+            eePromReportedSize = e.EEPROMSize;
             UsbPort.ReceivedEEPROMTargetSizeResponse -= new EventHandler<EEPROMTargetSizeEventArgs>(port_ReceivedEEPROMTargetSizeResponse);
         }
         private static void OnEEPROMReadCompleteEvent(EEPROMReadEventArgs<T> e)
@@ -246,7 +246,7 @@ namespace AlteRen
             try
             {
                 UsbPort.ReceivedEEPROMTargetSizeResponse -= new EventHandler<EEPROMTargetSizeEventArgs>(WriteReceivedEEPROMTargetSizeResponse);
-                eePromReportedSize = (int)e.EEPROMSize;
+                eePromReportedSize = e.EEPROMSize;
                 Thread.Sleep(2000);
                 WriteToEeprom(sender);
             }
@@ -260,7 +260,7 @@ namespace AlteRen
         {
             byte index = 0;
             byte[] writeData;
-            int reportedEepromSize = EEPromList.Count;
+            int hostDataSize = EEPromList.Count;
             int downloadPercentComplete = 0;
             isDownloadOK = true;
 
@@ -286,20 +286,20 @@ namespace AlteRen
                     UsbPort.WriteEEProm(usbConnection, (ushort)writeData.Length, index, writeData, 5000);
                     index++;
 
-                    downloadPercentComplete = (int)(((float)(index * PageSize) / (float)reportedEepromSize) * 100f);
+                    downloadPercentComplete = (int)(((float)(index * PageSize) / hostDataSize) * 100f);
                     Console.WriteLine("Percent complete in Acccesor{0:D}", downloadPercentComplete);
                     if (PercentCompleteEvent != null) PercentCompleteEvent(sender, new PercentDownloadCompleteEventArgs() { percent = downloadPercentComplete });
                 }
                 if (isDownloadOK)
                 {
-                    if (eePromReportedSize == reportedEepromSize)
+                    if (eePromReportedSize == hostDataSize)
                     {
                         UsbPort.CommitToEEPROM(usbConnection, WriteEEProm.Success);
                         writeSemaphore.Set();
                     }
                     else
                     {
-                        throw new ArgumentException("EEPROM size Mismatch: Device: " + eePromReportedSize.ToString() + " Host Data: " + reportedEepromSize.ToString());
+                        throw new ArgumentException("EEPROM size Mismatch: Device: " + eePromReportedSize.ToString() + " Host Data: " + hostDataSize.ToString());
                     }
                 }
                 else

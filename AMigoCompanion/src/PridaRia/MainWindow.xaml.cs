@@ -389,10 +389,7 @@ namespace PridaRia
 
         private void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            FirmwareUpdateOperation newOperation = (FirmwareUpdateOperation)e.UserState;
-            int percent = e.ProgressPercentage;
-            
-            prgDownloadApp.Value = percent;
+            prgDownloadApp.Value = e.ProgressPercentage;
         }
 
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
