@@ -89,7 +89,7 @@ namespace GarvaRex {
                         : "0";
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2) {
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual) {
                         index = 1;
                         for (var i = 0; i < templateList.Count; i++) {
                             noRtdenableds[i] = templateList[i];
@@ -119,7 +119,7 @@ namespace GarvaRex {
                     noRtdProcessTemps[index].Value = Instrument.Fan4s[0].NoRtdprocessTemp.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2) {
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual) {
                         index = 1;
                         for (var i = 0; i < templateList.Count; i++) {
                             noRtdProcessTemps[i] = templateList[i];

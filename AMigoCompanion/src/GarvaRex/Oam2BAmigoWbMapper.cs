@@ -93,11 +93,11 @@ namespace GarvaRex
                     break;
                 case 2:
                     // Families 2 and 4 require at least two Oam2Bs entries, or the index throws.
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         customId = (Instrument.Oam2Bs[1].CustomId);
                     }
-                    else if (Instrument.BaseInstrument.InstrumentFamily == 3)
+                    else if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         customId = (Instrument.Oam2Bs[0].CustomId);
                     }
@@ -163,7 +163,7 @@ namespace GarvaRex
             oam2B.FlowConfiguration.ProcessFilter1.Value = Instrument.Oam2Bs[0].AnalogOutputsFilter.ToString();
             // Families 2, 3 and 4 have a second system. They need Oam2Bs[1] here and in every
             // helper below, including family 3, unlike MapCustomId.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
             {
                 oam2B.FlowConfiguration.ProcessFilter2.Value = Instrument.Oam2Bs[1].AnalogOutputsFilter.ToString();
             }
@@ -187,7 +187,7 @@ namespace GarvaRex
                     gains[inletType].Value = Instrument.Oam2Bs[0].DPInlineInletType.Gain.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         inletType = Instrument.Oam2Bs[1].DPInlineInletType.Type;
                         for (int i = 0; i < templateList.Count; i++)
@@ -220,7 +220,7 @@ namespace GarvaRex
                     coeffs[inletType].Value = Instrument.Oam2Bs[0].DPInlineInletType.Exponent.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         inletType = Instrument.Oam2Bs[1].DPInlineInletType.Type;
                         for (int i = 0; i < templateList.Count; i++)
@@ -248,7 +248,7 @@ namespace GarvaRex
                     inletType = Instrument.Oam2Bs[0].DPInlineInletType.Type.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         inletType = Instrument.Oam2Bs[1].DPInlineInletType.Type.ToString();
                     }
@@ -267,7 +267,7 @@ namespace GarvaRex
                     lockdown = Instrument.Oam2Bs[0].LockdownValue.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         lockdown = Instrument.Oam2Bs[1].LockdownValue.ToString();
                     }
@@ -286,7 +286,7 @@ namespace GarvaRex
                     area = Instrument.Oam2Bs[0].FlowArea.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         area = Instrument.Oam2Bs[1].FlowArea.ToString();
                     }
@@ -305,7 +305,7 @@ namespace GarvaRex
                     designFlowMax = Instrument.Oam2Bs[0].FlowMax.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                     {
                         designFlowMax = Instrument.Oam2Bs[1].FlowMax.ToString();
                     }
@@ -321,7 +321,7 @@ namespace GarvaRex
             oam2B.DisplayConfiguration.DisplayFilter.Value = Instrument.Oam2Bs[0].DisplayFilter.ToString();
             // A dual-system display shows lines 1 and 2 from system 1, and lines 3 and 4 from
             // system 2. A single system fills all four lines itself.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS
             )
             {
                 oam2B.DisplayConfiguration.Line1Parameter.Value = Instrument.Oam2Bs[0].DisplayParamLine1.ToString();
@@ -344,7 +344,7 @@ namespace GarvaRex
         {
             // A dual-system family drives outputs 3 and 4 from system 2's first two outputs. A
             // single system uses its own four outputs. The mode always comes from system 1.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
             {
                 oam2B.AnalogOutputConfig.Device1Params.Value = Instrument.Oam2Bs[0].AnalogParamOut1.ToString();
                 oam2B.AnalogOutputConfig.Device2Params.Value = Instrument.Oam2Bs[0].AnalogParamOut2.ToString();
@@ -370,7 +370,7 @@ namespace GarvaRex
         {
             // Spans follow the same split. Transducers 3 and 4 come from system 2, using its own
             // Transducer3 and Transducer4 ranges.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3 || Instrument.BaseInstrument.InstrumentFamily == 4)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
             {
                 oam2B.TransducerConfig.Transducer1Span.Value = Instrument.Oam2Bs[0].Transducer1Range.ToString();
                 oam2B.TransducerConfig.Transducer2Span.Value = Instrument.Oam2Bs[0].Transducer2Range.ToString();

@@ -125,7 +125,7 @@ namespace GarvaRex
                     rhLows[i].Value = Instrument.veltron3s[0].RhLow.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         // Channel 2 uses the upper half of the grid, so type 0 lands in slot 4,
                         // type 2 in slot 6, and every type above 2 in slot 7.
@@ -162,7 +162,7 @@ namespace GarvaRex
                     rhHighs[i].Value = Instrument.veltron3s[0].RhHigh.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         i = Instrument.veltron3s[1].AppZoneType <= 2 ? (4 + Instrument.veltron3s[1].AppZoneType) : 7;
                         for (int j = 0; j < templateList.Count; j++)
@@ -197,7 +197,7 @@ namespace GarvaRex
                     applications[i].Value = Instrument.veltron3s[0].AppZoneType <= 2 ? Instrument.veltron3s[0].AppZoneType.ToString() : "3";
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         i = 1;
                         for (int j = 0; j < templateList.Count; j++)
@@ -232,7 +232,7 @@ namespace GarvaRex
                     zones[i].Value = ConverAppZonTypeToZone(Instrument.veltron3s[0].AppZoneType);
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         i = 1;
                         for (int j = 0; j < templateList.Count; j++)
@@ -331,7 +331,7 @@ namespace GarvaRex
                 case 2:
                     // The RTD grid fills channel 2 only for family 2, unlike most channel 2
                     // mappings, which also accept family 3.
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual)
                     {
                         i = 1;
                         for (int j = 0; j < templateList.Count; j++)
@@ -362,7 +362,7 @@ namespace GarvaRex
                 case 2:
                     // As with the RTD flag, only family 2 gets a second-channel process
                     // temperature.
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual)
                     {
                         i = 1;
                         for (int j = 0; j < templateList.Count; j++)
@@ -452,11 +452,11 @@ namespace GarvaRex
                     chId = Instrument.veltron3s[0].CustomId;
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual)
                     {
                         chId = Instrument.veltron3s[1].CustomId;
                     }
-                    else if (Instrument.BaseInstrument.InstrumentFamily == 3)
+                    else if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         chId = Instrument.veltron3s[0].CustomId;
                     }
@@ -529,7 +529,7 @@ namespace GarvaRex
             veltron3.FlowConfiguration.Lockdown2Channel.Value = MapLockdown(2);
             veltron3.FlowConfiguration.ProcessFilter1.Value = Instrument.veltron3s[0].AnalogOutputsFilter.ToString();
             // ProcessFilter2 is left untouched for single-channel families rather than set empty.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
             {
                 veltron3.FlowConfiguration.ProcessFilter2.Value = Instrument.veltron3s[1].AnalogOutputsFilter.ToString();
             }
@@ -552,7 +552,7 @@ namespace GarvaRex
                     gains[i].Value = Instrument.veltron3s[0].DPInlineInletType.Gain.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         // For channel 2, inlet type 5 is written to slot 6; every other type uses
                         // its own number as the slot. Channel 1 has no such remap.
@@ -585,7 +585,7 @@ namespace GarvaRex
                     coeffs[i].Value = Instrument.veltron3s[0].DPInlineInletType.Exponent.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         // This applies the same type 5 to slot 6 remap as MapInletGains.
                         i = Instrument.veltron3s[1].DPInlineInletType.Type == 5 ? 6 : Instrument.veltron3s[1].DPInlineInletType.Type;
@@ -610,7 +610,7 @@ namespace GarvaRex
                     inletType = Instrument.veltron3s[0].DPInlineInletType.Type.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         inletType = Instrument.veltron3s[1].DPInlineInletType.Type.ToString();
                     }
@@ -629,7 +629,7 @@ namespace GarvaRex
                     lockdown = Instrument.veltron3s[0].LockdownValue.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         lockdown = Instrument.veltron3s[1].LockdownValue.ToString();
                     }
@@ -648,7 +648,7 @@ namespace GarvaRex
                     area = Instrument.veltron3s[0].FlowArea.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         area = Instrument.veltron3s[1].FlowArea.ToString();
                     }
@@ -667,7 +667,7 @@ namespace GarvaRex
                     max = Instrument.veltron3s[0].FlowMax.ToString();
                     break;
                 case 2:
-                    if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+                    if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
                     {
                         max = Instrument.veltron3s[1].FlowMax.ToString();
                     }
@@ -683,7 +683,7 @@ namespace GarvaRex
             veltron3.DisplayConfiguration.DisplayFilter.Value = Instrument.veltron3s[0].DisplayFilter.ToString();
             // Dual and split instruments show channel 1 on lines 1-2 and channel 2 on lines 3-4.
             // Other families take all four lines from channel 1.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
             {
                 veltron3.DisplayConfiguration.Line1Parameter.Value = Instrument.veltron3s[0].DisplayParamLine1.ToString();
                 veltron3.DisplayConfiguration.Line2Parameter.Value = Instrument.veltron3s[0].DisplayParamLine2.ToString();
@@ -705,7 +705,7 @@ namespace GarvaRex
         {
             // Outputs 1-2 come from channel 1 and outputs 3-4 from channel 2 on families 2 and 3.
             // The mode always comes from channel 1.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
             {
                 veltron3.AnalogOutputConfig.Device1Params.Value = Instrument.veltron3s[0].AnalogParamOut1.ToString();
                 veltron3.AnalogOutputConfig.Device2Params.Value = Instrument.veltron3s[0].AnalogParamOut2.ToString();
@@ -732,7 +732,7 @@ namespace GarvaRex
         {
             // This uses the same split as the analog outputs: transducers 1-2 belong to channel 1
             // and 3-4 to channel 2 on dual and split families.
-            if (Instrument.BaseInstrument.InstrumentFamily == 2 || Instrument.BaseInstrument.InstrumentFamily == 3)
+            if (Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || Instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit)
             {
                 veltron3.TransducerConfig.Transducer1Span.Value = Instrument.veltron3s[0].Transducer1Range.ToString();
                 veltron3.TransducerConfig.Transducer2Span.Value = Instrument.veltron3s[0].Transducer2Range.ToString();

@@ -473,7 +473,7 @@ namespace PridaRia
                             txtXMLConfig.Text = strResponse;
                             instrument = JsonConvert.DeserializeObject<BraretecInstrument>(txtXMLConfig.Text,
                                 new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-                            if (G5Template != null && instrument.BaseInstrument.InstrumentFamily == 200)
+                            if (G5Template != null && instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.G5)
                             {
                                 G5 = G5AMigoWBMapper.GetG5FromAmigo(G5Template, instrument);
                                 G5Dual = null;
@@ -482,12 +482,12 @@ namespace PridaRia
                                 V3 = null;
                                 F4 = null;
                             }
-                            else if (G5Template != null && instrument.BaseInstrument.InstrumentFamily != 200)
+                            else if (G5Template != null && instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.G5)
                             {
                                 MessageBox.Show("The configuration does not match the G5 template", "Error",
                                           MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
-                            else if (G5DualTemplate != null && instrument.BaseInstrument.InstrumentFamily == 201)
+                            else if (G5DualTemplate != null && instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.G5Dual)
                             {
                                 G5Dual = G5DualToAmigoMapper.GetG5DualFromAmigo(G5DualTemplate, instrument);
                                 G5 = null;
@@ -496,13 +496,13 @@ namespace PridaRia
                                 V3 = null;
                                 F4 = null;
                             }
-                            else if (G5DualTemplate != null && instrument.BaseInstrument.InstrumentFamily != 201)
+                            else if (G5DualTemplate != null && instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.G5Dual)
                             {
                                 MessageBox.Show("The configuration does not match the G5 Dual template", "Error",
                                           MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
-                            else if (Oam2BTemplate != null && (instrument.BaseInstrument.InstrumentFamily == 1 ||
-                                instrument.BaseInstrument.InstrumentFamily == 2 || instrument.BaseInstrument.InstrumentFamily == 3))
+                            else if (Oam2BTemplate != null && (instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSingle ||
+                                instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit))
                             {
                                 Oam2B = Oam2BAmigoWbMapper.GetOam2BFromAmigo(Oam2BTemplate, instrument);
                                 DCAS = null;
@@ -511,13 +511,13 @@ namespace PridaRia
                                 V3 = null;
                                 F4 = null;
                             }
-                            else if (Oam2BTemplate != null && (instrument.BaseInstrument.InstrumentFamily != 1 ||
-                                instrument.BaseInstrument.InstrumentFamily != 2 || instrument.BaseInstrument.InstrumentFamily != 3))
+                            else if (Oam2BTemplate != null && (instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpSingle ||
+                                instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpDual || instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpSplit))
                             {
                                 MessageBox.Show("The configuration does not match the Oam2B template", "Error",
                                           MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
-                            else if (DCASTemplate != null && instrument.BaseInstrument.InstrumentFamily == 4)
+                            else if (DCASTemplate != null && instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DCAS)
                             {
                                 DCAS = Oam2BAmigoWbMapper.GetOam2BFromAmigo(DCASTemplate, instrument);
                                 Oam2B = null;
@@ -525,13 +525,13 @@ namespace PridaRia
                                 G5Dual = null;
                                 V3 = null;
                             }
-                            else if (DCASTemplate != null && instrument.BaseInstrument.InstrumentFamily != 4)
+                            else if (DCASTemplate != null && instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DCAS)
                             {
                                 MessageBox.Show("The configuration does not match the DCAS template", "Error",
                                           MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
-                            else if (V3Template != null && (instrument.BaseInstrument.InstrumentFamily == 1 ||
-                                instrument.BaseInstrument.InstrumentFamily == 2 || instrument.BaseInstrument.InstrumentFamily == 3))
+                            else if (V3Template != null && (instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSingle ||
+                                instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpDual || instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.DpSplit))
                             {
                                 F4 = null;
                                 DCAS = null;
@@ -540,13 +540,13 @@ namespace PridaRia
                                 G5Dual = null;
                                 V3 = Veltron3AmigoWbMapper.GetVeltron3FromAmigo(V3Template, instrument);
                             }
-                            else if (V3Template != null && (instrument.BaseInstrument.InstrumentFamily != 1 ||
-                                instrument.BaseInstrument.InstrumentFamily != 2 || instrument.BaseInstrument.InstrumentFamily != 3))
+                            else if (V3Template != null && (instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpSingle ||
+                                instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpDual || instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.DpSplit))
                             {
                                 MessageBox.Show("The configuration does not match the V3 template", "Error",
                                          MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
-                            else if (F4Template != null && instrument.BaseInstrument.InstrumentFamily == 5)
+                            else if (F4Template != null && instrument.BaseInstrument.InstrumentFamily == (int)InstrumentTypes.F4)
                             {
                                 F4 = F4ToAmigoMapper.GetFan4FromAmigo(F4Template, instrument);
                                 DCAS = null;
@@ -555,7 +555,7 @@ namespace PridaRia
                                 G5Dual = null;
                                 V3 = null;
                             }
-                            else if (F4Template != null && instrument.BaseInstrument.InstrumentFamily != 5)
+                            else if (F4Template != null && instrument.BaseInstrument.InstrumentFamily != (int)InstrumentTypes.F4)
                             {
                                 MessageBox.Show("The configuration does not match the Fan4 template", "Error",
                                           MessageBoxButton.OK, MessageBoxImage.Hand);
