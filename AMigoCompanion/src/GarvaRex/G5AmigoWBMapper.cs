@@ -92,10 +92,10 @@ namespace GarvaRex
             if (Instrument.OperatingConditions.UnitSystem == "US")
                 switch (Instrument.OperatingConditions.VelocityUnits)
                 {
-                    case 34:
+                    case (int)UsVelUnit.FPM:
                         g5.VelocityUnitsConfig.Units.Value = "0";
                         break;
-                    case 33:
+                    case (int)UsVelUnit.FPS:
                     default:
                         g5.VelocityUnitsConfig.Units.Value = "1";
                         break;
@@ -103,10 +103,10 @@ namespace GarvaRex
             else
                 switch (Instrument.OperatingConditions.VelocityUnits)
                 {
-                    case 30:
+                    case (int)SiVelUnit.MPS:
                         g5.VelocityUnitsConfig.Units.Value = "3";
                         break;
-                    case 31:
+                    case (int)SiVelUnit.MPM:
                     default:
                         g5.VelocityUnitsConfig.Units.Value = "2";
                         break;
@@ -123,10 +123,10 @@ namespace GarvaRex
             if (Instrument.OperatingConditions.UnitSystem == "US")
                 switch (Instrument.OperatingConditions.FlowUnits)
                 {
-                    case 14:
+                    case (int)UsFlowUnit.CFH:
                         g5.FlowUnitsConfig.Units.Value = "1";
                         break;
-                    case 10:
+                    case (int)UsFlowUnit.CFM:
                     default:
                         g5.FlowUnitsConfig.Units.Value = "0";
                         break;
@@ -134,13 +134,13 @@ namespace GarvaRex
             else
                 switch (Instrument.OperatingConditions.FlowUnits)
                 {
-                    case 12:
+                    case (int)SiFlowUnit.LM:
                         g5.FlowUnitsConfig.Units.Value = "3";
                         break;
-                    case 15:
+                    case (int)SiFlowUnit.LS:
                         g5.FlowUnitsConfig.Units.Value = "2";
                         break;
-                    case 13:
+                    case (int)SiFlowUnit.M3H:
                     case 14:
                     default:
                         g5.FlowUnitsConfig.Units.Value = "4";

@@ -184,32 +184,32 @@ namespace GarvaRex {
         private static void MapFlowUnitsConfig(ref G5DualProduct g5) {
             if (Instrument.OperatingConditions.UnitSystem == "US") {
                 switch (Instrument.OperatingConditions.FlowUnits) {
-                    case 10:
-                        g5.FlowUnitsConfig.Units.Value = 0.ToString();
+                    case (int)UsFlowUnit.CFM:
+                        g5.FlowUnitsConfig.Units.Value = ((int)EF2UsFlowUnits.CFM).ToString();
                         break;
-                    case 14:
-                        g5.FlowUnitsConfig.Units.Value = 1.ToString();
+                    case (int)UsFlowUnit.CFH:
+                        g5.FlowUnitsConfig.Units.Value = ((int)EF2UsFlowUnits.CFH).ToString();
                         break;
                     default:
-                        g5.FlowUnitsConfig.Units.Value = 0.ToString();
+                        g5.FlowUnitsConfig.Units.Value = ((int)EF2UsFlowUnits.CFM).ToString();
                         break;
                 }
                 
             }
             else {
                 switch (Instrument.OperatingConditions.FlowUnits) {
-                    case 12:
-                        g5.FlowUnitsConfig.Units.Value = 3.ToString();
+                    case (int)SiFlowUnit.LM:
+                        g5.FlowUnitsConfig.Units.Value = ((int)Ef2SiFlowUnits.LM).ToString();
                         break;
-                    case 15:
-                        g5.FlowUnitsConfig.Units.Value = 2.ToString();
+                    case (int)SiFlowUnit.LS:
+                        g5.FlowUnitsConfig.Units.Value = ((int)Ef2SiFlowUnits.LS).ToString();
                         break;
-                    case 13:
+                    case (int)SiFlowUnit.M3H:
                     case 14:
-                        g5.FlowUnitsConfig.Units.Value = 4.ToString();
+                        g5.FlowUnitsConfig.Units.Value = ((int)Ef2SiFlowUnits.M3H).ToString();
                         break;
                     default:
-                        g5.FlowUnitsConfig.Units.Value = 4.ToString();
+                        g5.FlowUnitsConfig.Units.Value = ((int)Ef2SiFlowUnits.M3H).ToString();
                         break;
                 }
                 
@@ -224,28 +224,28 @@ namespace GarvaRex {
             if (Instrument.OperatingConditions.UnitSystem == "US") {
 
                 switch (Instrument.OperatingConditions.VelocityUnits) {
-                    case 34:
-                        g5.VelocityUnitsConfig.Units.Value = 0.ToString();
+                    case (int)UsVelUnit.FPM:
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2UsVelocityUnits.FPM).ToString();
                         break;
-                    case 33:
-                        g5.VelocityUnitsConfig.Units.Value = 1.ToString();
+                    case (int)UsVelUnit.FPS:
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2UsVelocityUnits.FPS).ToString();
                         break;
                     default:
-                        g5.VelocityUnitsConfig.Units.Value = 1.ToString();
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2UsVelocityUnits.FPS).ToString();
                         break;
                 }
                 
             }
             else {
                 switch (Instrument.OperatingConditions.VelocityUnits) {
-                    case 30:
-                        g5.VelocityUnitsConfig.Units.Value = 3.ToString();
+                    case (int)SiVelUnit.MPS:
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2SiVelocityUnits.MPS).ToString();
                         break;
-                    case 31:
-                        g5.VelocityUnitsConfig.Units.Value = 2.ToString();
+                    case (int)SiVelUnit.MPM:
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2SiVelocityUnits.MPM).ToString();
                         break;
                     default:
-                        g5.VelocityUnitsConfig.Units.Value = 2.ToString();
+                        g5.VelocityUnitsConfig.Units.Value = ((int)EF2SiVelocityUnits.MPM).ToString();
                         break;
                 }
                 

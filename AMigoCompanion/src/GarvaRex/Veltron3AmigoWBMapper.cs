@@ -755,15 +755,15 @@ namespace GarvaRex
             // through 1536 enable it. Any other code leaves both fields as they were.
             switch (Instrument.veltron3s[0].SensorTypeAndHeater)
             {
-                case 0:
-                case 256:
+                case (int)DPTransducerTypes.FS_LME:
+                case (int)DPTransducerTypes.FS_LMI:
                     veltron3.AutoZeroConfig.AutoZeroEnabled.Value = "0";
                     break;
-                case 512:
-                case 768:
-                case 1024:
-                case 1280:
-                case 1536:
+                case (int)DPTransducerTypes.SU_SPI_VN:
+                case (int)DPTransducerTypes.SU_SPI_HV:
+                case (int)DPTransducerTypes.SU_SPI_ND:
+                case (int)DPTransducerTypes.SU_SPI_Z78:
+                case (int)DPTransducerTypes.SU_SPI_Z85:
                     veltron3.AutoZeroConfig.AutoZeroEnabled.Value = "1";
                     // When auto-zero is enabled, the period is always set to this fixed value;
                     // nothing in the instrument configuration supplies it.
